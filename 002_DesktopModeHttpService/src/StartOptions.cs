@@ -1,0 +1,12 @@
+using dotnetCampus.Cli;
+
+namespace DesktopMode.HttpService
+{
+    class StartOptions
+    {
+        [Option('a', "Address")]
+        public string Address { get; set; }
+        [Option('p', "Pid")]
+        public int? PID { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Web;
+
+namespace DesktopMode.Components
+{
+    public partial class Loading
+    {
+
+    }
+}
