@@ -1,0 +1,93 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using HardwareInfo.Business;
+using Microsoft.Win32;
+using Xunit;
+
+/// <summary>
+/// Registers the recording stand-in app for the packages under HKLM AppManager (Mono keeps the
+/// registry) and checks the command line it was started with.
+/// </summary>
+public class ProcessorTests : IDisposable
+{
+    private const string AppManager = @"SOFTWARE\SOLLEVO\AppManager";
+    private readonly string _record = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".log");
+    private readonly string _app = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "record-start.sh");
+
+    public ProcessorTests()
+    {
+        Environment.SetEnvironmentVariable("RECORD_FILE", _record);
+        Process.Start("chmod", $"+x \"{_app}\"").WaitForExit();
+    }
+
+    private void Register(string package, string path)
+    {
+        using (var key = Registry.LocalMachine.CreateSubKey(AppManager))
+        {
+            if (path == null) key.DeleteValue(package, false);
+            else key.SetValue(package, path);
+        }
+    }
+
+    private string Recorded()
+    {
+        for (var i = 0; i < 50 && !File.Exists(_record); i++) Thread.Sleep(100);
+        Thread.Sleep(100);
+        return File.Exists(_record) ? File.ReadAllText(_record).Trim() : null;
+    }
+
+    public void Dispose()
+    {
+        File.Delete(_record);
+        if (Directory.Exists(_record + ".d")) Directory.Delete(_record + ".d", true);
+    }
+
+    [Fact]
+    public void WritingBoardIsAskedForItsState()
+    {
+        Register("com.sytazo.sollevo.writing", _app);
+        WritingboardProcessor.SendMsgToWritingBoard();
+        Assert.StartsWith("record-start.sh [-checkstate] [-path] [", Recorded());
+    }
+
+    [Fact]
+    public void ScreenshotToolOpens()
+    {
+        Register("com.sytazo.sollevo.appwidget.crop", _app);
+        LightAppProcessor.OpenScreenShotApp();
+        Assert.Equal("record-start.sh [open] [lightapp-capture-screen]", Recorded());
+    }
+
+    [Fact]
+    public void PackageWithoutEntryStartsNothing()
+    {
+        Register("com.sytazo.sollevo.appwidget.crop", null);
+        Register("com.sytazo.sollevo.writing", null);
+        LightAppProcessor.OpenScreenShotApp();
+        WritingboardProcessor.SendMsgToWritingBoard();
+        Thread.Sleep(500);
+        Assert.False(File.Exists(_record));
+    }
+
+    [Fact]
+    public void RoundUpGoesToRunningScreenMirror()
+    {
+        Register("com.sytazo.sollevo.screenmirror", _app);
+        var mirror = Path.Combine(Directory.CreateDirectory(_record + ".d").FullName, "ScreenMirror");
+        File.Copy("/bin/sleep", mirror, true);
+        using (var process = Process.Start(mirror, "30"))
+        {
+            try
+            {
+                Sp05Pen.RoundUp();
+                Assert.StartsWith("record-start.sh [-click] [r] [-path] [", Recorded());
+            }
+            finally
+            {
+                process.Kill();
+            }
+        }
+    }
+}
