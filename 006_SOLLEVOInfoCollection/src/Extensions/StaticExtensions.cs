@@ -10,7 +10,7 @@ namespace SOLLEVO.InfoCollection.Extensions
         /// </summary>
         /// <param name="input"></param>
         /// <returns></returns>
-        public static string CreateMD5(string input)
+        public static string CreateMD5(this string input)
         {
             using (MD5 md5 = MD5.Create())
             {
