@@ -1,6 +1,6 @@
 using System;
-using Sytazo.Paint.Framework;
-using Sytazo.Paint.Inks;
+using Cvte.Paint.Framework;
+using Cvte.Paint.Inks;
 
 namespace Blackboard.HttpService
 
