@@ -3,6 +3,8 @@
 using DesktopMode.Host;
 
 var builder = WebApplication.CreateBuilder(args);
+// Serves the components' art and Blazor's script from the build output in any environment.
+builder.WebHost.UseStaticWebAssets();
 builder.Services.AddRazorComponents().AddInteractiveServerComponents();
 
 var app = builder.Build();
