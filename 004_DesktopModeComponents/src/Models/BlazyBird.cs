@@ -1,4 +1,3 @@
-using System.ComponentModel;
 
 namespace DesktopMode.Models.BlazyBird
 {
@@ -51,9 +50,9 @@ namespace DesktopMode.Models.BlazyBird
     /// The game: a tap starts it or lifts the bird, the bird falls, the obstacles move left and
     /// come round again, and touching a pipe or the ground ends it.
     /// </summary>
-    public class GameManager : INotifyPropertyChanged
+    public class GameManager : TickingGame
     {
-        public const int TickMilliseconds = 20;
+        protected override int TickMilliseconds => 20;
         private const int Gravity = 3;
         private const int Lift = 6;
         private const int LiftTicks = 8;
@@ -68,14 +67,11 @@ namespace DesktopMode.Models.BlazyBird
             Bird.Height = Conf.SkyHeight / 2;
         }
 
-        public event PropertyChangedEventHandler PropertyChanged;
-
         public string Text { get; private set; } = "Tap to start";
         public BirdModel Bird { get; } = new();
         public List<ObstacleModel> Obs { get; }
         /// <summary>The ticks of lift left from the last tap.</summary>
         public int Fuel { get; private set; }
-        public bool Running { get; private set; }
 
         public void Tap()
         {
@@ -89,21 +85,10 @@ namespace DesktopMode.Models.BlazyBird
             _score = 0;
             for (var i = 0; i < Obs.Count; i++) Place(Obs[i], Conf.GameWidth + i * Spacing);
             Text = "Score: 0";
-            Running = true;
-            _ = Run();
+            Run();
         }
 
-        private async Task Run()
-        {
-            while (Running)
-            {
-                await Task.Delay(TickMilliseconds);
-                Step();
-                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Bird)));
-            }
-        }
-
-        private void Step()
+        protected override void Step()
         {
             if (Fuel > 0)
             {

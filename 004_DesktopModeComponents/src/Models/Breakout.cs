@@ -1,4 +1,3 @@
-using System.ComponentModel;
 using Microsoft.AspNetCore.Components.Web;
 
 namespace DesktopMode.Models.Breakout
@@ -39,24 +38,21 @@ namespace DesktopMode.Models.Breakout
     /// ball bounces off the walls, the bar and the bricks, a brick that is hit goes and scores, and
     /// a missed ball ends the round.
     /// </summary>
-    public class BreakoutManager : INotifyPropertyChanged
+    public class BreakoutManager : TickingGame
     {
         public const int FieldWidth = 370;
         /// <summary>The play area is the top 80% of the game container.</summary>
         public const int FieldHeight = 584;
-        public const int TickMilliseconds = 16;
+        protected override int TickMilliseconds => 16;
         private const int Speed = 6;
         private static readonly string[] RowColors = { "red", "orange", "yellow", "green", "cyan" };
         private int _dx, _dy;
         private bool _lost = true;
 
-        public event PropertyChangedEventHandler PropertyChanged;
-
         public List<Cell> Cells { get; private set; }
         public BallModel Ball { get; } = new();
         public BarModel Bar { get; } = new();
         public int Score { get; private set; }
-        public bool Running { get; private set; }
 
         public BreakoutManager()
         {
@@ -82,21 +78,10 @@ namespace DesktopMode.Models.Breakout
             }
             PlaceBall();
             (_dx, _dy) = (Random.Shared.Next(2) == 0 ? -Speed / 2 : Speed / 2, -Speed);
-            Running = true;
-            _ = Run();
+            Run();
         }
 
-        private async Task Run()
-        {
-            while (Running)
-            {
-                await Task.Delay(TickMilliseconds);
-                Step();
-                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Ball)));
-            }
-        }
-
-        private void Step()
+        protected override void Step()
         {
             Ball.X += _dx;
             Ball.Y += _dy;
