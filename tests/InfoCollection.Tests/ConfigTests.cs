@@ -25,6 +25,15 @@ public class ConfigTests : IDisposable
         }
     }
 
+    private static int FreePort()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        return port;
+    }
+
     public void Dispose()
     {
         Set("Enabled", null);
@@ -60,12 +69,9 @@ public class ConfigTests : IDisposable
     }
 
     [Fact]
-    public async Task PostReachesListenerWithHeadersAndBody()
+    public async Task PostAndGetReachTheListener()
     {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
+        var port = FreePort();
         using (var listener = new HttpListener())
         {
             listener.Prefixes.Add($"http://127.0.0.1:{port}/");
@@ -79,16 +85,19 @@ public class ConfigTests : IDisposable
             Assert.Equal("{\"a\":1}", new StreamReader(context.Request.InputStream).ReadToEnd());
             using (var writer = new StreamWriter(context.Response.OutputStream)) writer.Write("ok");
             Assert.Equal("ok", await post);
+
+            var get = Task.Run(() => request.GetCommit());
+            context = await listener.GetContextAsync();
+            Assert.Equal("GET", context.Request.HttpMethod);
+            using (var writer = new StreamWriter(context.Response.OutputStream)) writer.Write("{\"code\":200}");
+            Assert.Equal("{\"code\":200}", await get);
         }
     }
 
     [Fact]
     public void UnreachableServerGivesEmptyAnswer()
     {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
+        var port = FreePort();
         var request = new HttpCollectionRequest($"http://127.0.0.1:{port}/", "application/json");
         Assert.Equal(string.Empty, request.PostCommit("{}", new Dictionary<string, string>()));
         Assert.Equal(string.Empty, request.GetCommit());
