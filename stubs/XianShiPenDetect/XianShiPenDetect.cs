@@ -2,13 +2,10 @@
 // It raises GetKey with each key code it is fed.
 using System;
 
-namespace HardwareInfo.Business.Common
+public class XianShiPenDetect
 {
-    public class XianShiPenDetect
-    {
-        public event EventHandler<int> GetKey;
+    public event EventHandler<int> GetKey;
 
-        /// <summary>Feeds a key code, as the pen's receiver would on a key press.</summary>
-        public void Feed(int key) => GetKey?.Invoke(this, key);
-    }
+    /// <summary>Feeds a key code, as the pen's receiver would on a key press.</summary>
+    public void Feed(int key) => GetKey?.Invoke(this, key);
 }

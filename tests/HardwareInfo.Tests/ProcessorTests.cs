@@ -3,6 +3,8 @@ using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using HardwareInfo.Business;
+using HardwareInfo.Business.Common;
+using HardwareInfo.Utils;
 using Microsoft.Win32;
 using Xunit;
 
@@ -89,5 +91,24 @@ public class ProcessorTests : IDisposable
                 process.Kill();
             }
         }
+    }
+
+    [Fact]
+    public void PairKeyRequestCarriesKeyAndParameters()
+    {
+        Register("com.sytazo.sollevo.writing.mark", _app);
+        ProcessHelper.PStartWithParams("com.sytazo.sollevo.writing.mark", "export", "k1", true, "save");
+        Assert.StartsWith("record-start.sh [--action] [export] [--pairkey] [k1] [--params] [save] [--path] [", Recorded());
+    }
+
+    [Fact]
+    public void ReplyIsReadByItsPairKey()
+    {
+        var reply = new StartArgsParser(new[] { "--pairkey", "k1", "--result", "true" });
+        Assert.True(reply.HasInner("--pairkey"));
+        Assert.Equal("k1", (string)reply.GetInner("--pairkey").Take());
+        Assert.Equal("true", (string)reply.GetInner("--result").Take());
+        Assert.False(new StartArgsParser(new[] { "--result", "true" }).HasInner("--pairkey"));
+        Assert.Null(new StartArgsParser(new[] { "--pairkey", "k1" }).GetInner("--result").Take());
     }
 }
