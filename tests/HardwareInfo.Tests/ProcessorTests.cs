@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Threading;
@@ -24,8 +25,11 @@ public class ProcessorTests : IDisposable
         Process.Start("chmod", $"+x \"{_app}\"").WaitForExit();
     }
 
+    private readonly List<string> _registered = new List<string>();
+
     private void Register(string package, string path)
     {
+        _registered.Add(package);
         using (var key = Registry.LocalMachine.CreateSubKey(AppManager))
         {
             if (path == null) key.DeleteValue(package, false);
@@ -42,6 +46,10 @@ public class ProcessorTests : IDisposable
 
     public void Dispose()
     {
+        using (var key = Registry.LocalMachine.CreateSubKey(AppManager))
+        {
+            foreach (var package in _registered) key.DeleteValue(package, false);
+        }
         File.Delete(_record);
         if (Directory.Exists(_record + ".d")) Directory.Delete(_record + ".d", true);
     }
