@@ -7,9 +7,6 @@ namespace HardwareInfo.Utils
     public static class ForegroundWindow
     {
         [DllImport("user32.dll")]
-        private static extern IntPtr GetForegroundWindow();
-
-        [DllImport("user32.dll")]
         private static extern uint GetWindowThreadProcessId(IntPtr hwnd, out uint processId);
 
         /// <summary>The name of the process that owns the window, empty when there is none.</summary>
@@ -30,6 +27,6 @@ namespace HardwareInfo.Utils
             }
         }
 
-        public static string CurrentProcessName => GetProcessName(GetForegroundWindow());
+        public static string CurrentProcessName => GetProcessName(WindowUtil.GetTopWindow());
     }
 }
