@@ -85,7 +85,8 @@ namespace DesktopMode.Models.Breakout
         {
             Ball.X += _dx;
             Ball.Y += _dy;
-            if (Ball.X <= 0 || Ball.X >= FieldWidth - BallModel.Size) _dx = Ball.X <= 0 ? Math.Abs(_dx) : -Math.Abs(_dx);
+            if (Ball.X <= 0) _dx = Math.Abs(_dx);
+            if (Ball.X >= FieldWidth - BallModel.Size) _dx = -Math.Abs(_dx);
             if (Ball.Y <= 0) _dy = Math.Abs(_dy);
             var bottom = Ball.Y + BallModel.Size;
             if (_dy > 0 && bottom >= FieldHeight - BarModel.Height && bottom <= FieldHeight &&

@@ -21,11 +21,7 @@ namespace DesktopMode.Models
         /// <summary>The launcher's categories.</summary>
         public IEnumerable<string> WinTypes => Enum.GetNames<AppType>().Where(t => t != nameof(AppType.Popup));
 
-        public void SetActive(DesktopWindow window)
-        {
-            foreach (var open in WM.OpenWindows) open.IsActive = false;
-            window.IsActive = true;
-        }
+        public void SetActive(DesktopWindow window) => WM.Activate(window);
 
         public void DeActive(DesktopWindow window)
         {

@@ -46,7 +46,14 @@ namespace DesktopMode.Models
                 window.X = window.Y = 40 + 30 * (OpenWindows.Count % 10);
                 OpenWindows.Add(window);
             }
-            foreach (var open in OpenWindows) open.IsActive = open == window;
+            Activate(window);
+        }
+
+        /// <summary>Makes the window the one active window.</summary>
+        public static void Activate(DesktopWindow window)
+        {
+            foreach (var open in OpenWindows) open.IsActive = false;
+            window.IsActive = true;
         }
 
         public static void CloseWindow(DesktopWindow window)
