@@ -53,7 +53,7 @@ public class GameTests : BunitContext
     }
 
     [Fact]
-    public void MatchedPairsStayUpAndTheLastOneWins()
+    public async Task MatchedPairsStayUpAndTheLastOneWins()
     {
         var game = Render<Memory>();
         var cards = ((MemManager)typeof(Memory).GetField("manager", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game.Instance)).Cards;
@@ -67,12 +67,12 @@ public class GameTests : BunitContext
         foreach (var color in cards.Select(c => c.Color).Distinct().ToList())
         {
             foreach (var index in Enumerable.Range(0, cards.Count).Where(i => cards[i].Color == color))
-                game.FindAll(".mCard")[index].Click();
+                await game.FindAll(".mCard")[index].ClickAsync(new MouseEventArgs());
         }
         Assert.Equal(MemManager.WinText, game.Find("h3").TextContent);
         Assert.DoesNotContain(game.FindAll(".mCard"), c => c.GetAttribute("style").Contains(MemManager.Back));
         Assert.Equal("9", game.FindAll("h4")[1].TextContent);
-        game.Find("button").Click();
+        await game.Find("button").ClickAsync(new MouseEventArgs());
         Assert.All(game.FindAll(".mCard"), c => Assert.Contains(MemManager.Back, c.GetAttribute("style")));
     }
 }
