@@ -73,6 +73,17 @@ namespace TemperatureDetect
 						if (sensor.SensorType != SensorType.Temperature) continue;
 						cpuDict["PC_BOARDTEMP"] = $"{sensor.Value} ℃";
 					}
+					// Board sensors usually sit on sub-hardware (the Super I/O chip), which is
+					// updated and scanned as well.
+					foreach (IHardware subHardware in hardware.SubHardware)
+					{
+						subHardware.Update();
+						foreach (var sensor in subHardware.Sensors)
+						{
+							if (sensor.SensorType != SensorType.Temperature) continue;
+							cpuDict["PC_BOARDTEMP"] = $"{sensor.Value} ℃";
+						}
+					}
 				}
 			}
 			// The map is built off to the side and then swapped in whole, so readers never see it

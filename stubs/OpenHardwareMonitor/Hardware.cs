@@ -1,8 +1,8 @@
 // Replacement for the OpenHardwareMonitor sensor library, which NuGet here does not serve. It has
 // only the members that TemperatureDetect uses and reads the Linux kernel's hwmon tree: each chip
 // folder is one hardware (coretemp and k10temp are the CPU, amdgpu an ATI GPU, nouveau an NVIDIA
-// GPU, any other chip the mainboard), each tempN_input a temperature sensor in °C, named by its
-// tempN_label. The tree's root is the HWMON_ROOT environment variable, /sys/class/hwmon when unset.
+// GPU, any other chip a Super I/O chip, sub-hardware of the one mainboard), each tempN_input a
+// temperature sensor in °C, named by its tempN_label. The tree's root is the HWMON_ROOT environment variable, /sys/class/hwmon when unset.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -17,6 +17,7 @@ namespace OpenHardwareMonitor.Hardware
         CPU,
         GpuNvidia,
         GpuAti,
+        SuperIO,
     }
 
     public enum SensorType
@@ -71,10 +72,12 @@ namespace OpenHardwareMonitor.Hardware
             var root = Environment.GetEnvironmentVariable("HWMON_ROOT");
             if (string.IsNullOrEmpty(root)) root = "/sys/class/hwmon";
             if (!Directory.Exists(root)) return;
-            Hardware = Directory.GetDirectories(root).OrderBy(d => d, StringComparer.Ordinal)
-                .Select(d => new Chip(d))
-                .Where(Enabled)
-                .ToArray<IHardware>();
+            var chips = Directory.GetDirectories(root).OrderBy(d => d, StringComparer.Ordinal)
+                .Select(d => new Chip(d)).ToList();
+            var superIo = chips.Where(c => c.HardwareType == HardwareType.SuperIO).ToArray<IHardware>();
+            Hardware = chips.Where(Enabled)
+                .Concat(MainboardEnabled ? new IHardware[] { new Mainboard(superIo) } : new IHardware[0])
+                .ToArray();
         }
 
         private bool Enabled(Chip chip)
@@ -82,7 +85,7 @@ namespace OpenHardwareMonitor.Hardware
             switch (chip.HardwareType)
             {
                 case HardwareType.CPU: return CPUEnabled;
-                case HardwareType.Mainboard: return MainboardEnabled;
+                case HardwareType.SuperIO: return false;
                 default: return GPUEnabled;
             }
         }
@@ -105,7 +108,7 @@ namespace OpenHardwareMonitor.Hardware
             HardwareType = name == "coretemp" || name == "k10temp" ? HardwareType.CPU
                 : name == "amdgpu" ? HardwareType.GpuAti
                 : name == "nouveau" ? HardwareType.GpuNvidia
-                : HardwareType.Mainboard;
+                : HardwareType.SuperIO;
             _sensors = Directory.GetFiles(folder, "temp*_input").OrderBy(f => f, StringComparer.Ordinal)
                 .Select(f => new Sensor(f)).ToArray();
         }
@@ -123,6 +126,20 @@ namespace OpenHardwareMonitor.Hardware
         public void Accept(IVisitor visitor) => visitor.VisitHardware(this);
 
         internal static string ReadText(string file) => File.Exists(file) ? File.ReadAllText(file).Trim() : null;
+    }
+
+    /// <summary>The mainboard: no sensors of its own, its Super I/O chips as sub-hardware.</summary>
+    internal class Mainboard : IHardware
+    {
+        public Mainboard(IHardware[] superIo) => SubHardware = superIo;
+
+        public HardwareType HardwareType => HardwareType.Mainboard;
+        public ISensor[] Sensors { get; } = new ISensor[0];
+        public IHardware[] SubHardware { get; }
+
+        public void Update() { }
+
+        public void Accept(IVisitor visitor) => visitor.VisitHardware(this);
     }
 
     internal class Sensor : ISensor

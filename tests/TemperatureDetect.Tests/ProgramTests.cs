@@ -39,7 +39,7 @@ public class ProgramTests
         var root = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
         MakeChip(root, "hwmon0", "coretemp", "Core 0", "39000", "Package id 0", "45000");
         MakeChip(root, "hwmon1", "amdgpu", "edge", "52500");
-        MakeChip(root, "hwmon2", "nct6775", null, "31000");
+        MakeChip(root, "hwmon2", "nct6775", null, "31000"); // a Super I/O chip: the mainboard's sub-hardware
         Assert.Equal("{\"PC_CPUTEMP\":\"45 ℃\",\"PC_DCTEMP\":\"52.5 ℃\",\"PC_BOARDTEMP\":\"31 ℃\"}", Run(root));
         Directory.Delete(root, true);
     }
