@@ -42,7 +42,7 @@ namespace DesktopMode.HttpService
                     };
                     if (proc.HasExited) return;
 
-                    var logFileDir = Path.Combine(LogFileDirBase, $"{DateTime.Now:yyyyMMdd_hhmmss},{Process.GetCurrentProcess().Id}");
+                    var logFileDir = Path.Combine(LogFileDirBase, $"{DateTime.Now:yyyyMMdd_HHmmss},{Process.GetCurrentProcess().Id}");
                     Directory.CreateDirectory(logFileDir);
 
                     _logger = new MarkdownLogger(
@@ -60,7 +60,7 @@ namespace DesktopMode.HttpService
                             try
                             {
                                 var dirInfo = new DirectoryInfo(dir);
-                                if (DateTime.TryParseExact(dirInfo.Name.Split(',')[0], "yyyyMMdd_hhmmss", CultureInfo.CurrentCulture, DateTimeStyles.None, out var startTime) &&
+                                if (DateTime.TryParseExact(dirInfo.Name.Split(',')[0], "yyyyMMdd_HHmmss", CultureInfo.CurrentCulture, DateTimeStyles.None, out var startTime) &&
                                     now - startTime >= TimeSpan.FromDays(7))
                                 {
                                     dirInfo.Delete(true);
@@ -76,8 +76,8 @@ namespace DesktopMode.HttpService
 
                     StartListener(startOptions.Address);
                     _logger.Message($"Listen at {startOptions.Address}", nameof(Main));
-                    HandleRequest();
                     Application app = new Application { MainWindow = new Window() };
+                    HandleRequest();
                     app.DispatcherUnhandledException += (_, e) => { _logger.Error(e.Exception, null, nameof(Main)); };
                     JsonConvert.SerializeObject(new
                     {
@@ -274,7 +274,7 @@ namespace DesktopMode.HttpService
                         case "pen":
                             await Application.Current.Dispatcher.InvokeAsync(() =>
                                 {
-                                    _window.GotoInk();
+                                    _window?.GotoInk();
                                 }, System.Windows.Threading.DispatcherPriority.Send);
 
                             response.StatusCode = (int)HttpStatusCode.NoContent;
@@ -282,7 +282,7 @@ namespace DesktopMode.HttpService
                         case "eraser":
                             await Application.Current.Dispatcher.InvokeAsync(() =>
                                 {
-                                    _window.GotoEraser();
+                                    _window?.GotoEraser();
                                 }, System.Windows.Threading.DispatcherPriority.Send);
 
                             response.StatusCode = (int)HttpStatusCode.NoContent;
@@ -290,7 +290,7 @@ namespace DesktopMode.HttpService
                         case "transparency":
                             await Application.Current.Dispatcher.InvokeAsync(() =>
                                 {
-                                    _window.GotoSelect();
+                                    _window?.GotoSelect();
                                 }, System.Windows.Threading.DispatcherPriority.Send);
 
                             response.StatusCode = (int)HttpStatusCode.NoContent;
@@ -310,7 +310,7 @@ namespace DesktopMode.HttpService
         {
             await Application.Current.Dispatcher.InvokeAsync(() =>
             {
-                _window.CleanInk();
+                _window?.CleanInk();
             }, System.Windows.Threading.DispatcherPriority.Send);
             response.StatusCode = (int)HttpStatusCode.NoContent;
             _logger.Message($"Clear", nameof(Clear));
@@ -321,7 +321,7 @@ namespace DesktopMode.HttpService
         {
             await Application.Current.Dispatcher.InvokeAsync(() =>
             {
-                _window.Undo();
+                _window?.Undo();
             }, System.Windows.Threading.DispatcherPriority.Send);
             response.StatusCode = (int)HttpStatusCode.NoContent;
             _logger.Message($"Undo", nameof(Undo));
@@ -332,7 +332,7 @@ namespace DesktopMode.HttpService
         {
             await Application.Current.Dispatcher.InvokeAsync(() =>
             {
-                _window.Redo();
+                _window?.Redo();
             }, System.Windows.Threading.DispatcherPriority.Send);
             response.StatusCode = (int)HttpStatusCode.NoContent;
             _logger.Message($"Redo", nameof(Redo));
@@ -347,16 +347,21 @@ namespace DesktopMode.HttpService
                 {
                     var body = await reader.ReadToEndAsync();
                     var config = JsonConvert.DeserializeObject<ConfigJsonObj>(body);
+                    if (config == null)
+                    {
+                        response.StatusCode = (int)HttpStatusCode.BadRequest;
+                        return true;
+                    }
 
                     await Application.Current.Dispatcher.InvokeAsync(() =>
                     {
                         if (config.PenThickness != null)
                         {
-                            _window.SetInkThickness(config.PenThickness.Value);
+                            _window?.SetInkThickness(config.PenThickness.Value);
                         }
                         if (config.PenColor != null)
                         {
-                            _window.SetInkColor(config.PenColor);
+                            _window?.SetInkColor(config.PenColor);
                         }
                     }, System.Windows.Threading.DispatcherPriority.Send);
 
@@ -383,6 +388,11 @@ namespace DesktopMode.HttpService
                 {
                     var body = await reader.ReadToEndAsync();
                     var config = JsonConvert.DeserializeObject<ConfigJsonObj>(body);
+                    if (config == null)
+                    {
+                        response.StatusCode = (int)HttpStatusCode.BadRequest;
+                        return true;
+                    }
 
                     if (config.PenThickness != null)
                     {
@@ -412,7 +422,7 @@ namespace DesktopMode.HttpService
         {
             await Application.Current.Dispatcher.InvokeAsync(() =>
             {
-                _window.ClearSlides();
+                _window?.ClearSlides();
             }, System.Windows.Threading.DispatcherPriority.Send);
             response.StatusCode = (int)HttpStatusCode.NoContent;
             _logger.Message($"ClearSlides", nameof(ClearSlides));
@@ -431,7 +441,7 @@ namespace DesktopMode.HttpService
                     {
                         await Application.Current.Dispatcher.InvokeAsync(() =>
                         {
-                            _window.GoToSlide(pageNum.Value);
+                            _window?.GoToSlide(pageNum.Value);
                         }, System.Windows.Threading.DispatcherPriority.Send);
                     }
                     
