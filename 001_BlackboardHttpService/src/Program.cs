@@ -39,7 +39,7 @@ namespace Blackboard.HttpService
             proc.Exited += (_, _) => Environment.Exit(0);
             if (!proc.HasExited)
             {
-                string LogFileDir = Path.Combine(LogFileDirBase, String.Format("{0:yyyyMMdd_hhmmss},{1}", DateTime.Now, System.Diagnostics.Process.GetCurrentProcess().Id));
+                string LogFileDir = Path.Combine(LogFileDirBase, String.Format("{0:yyyyMMdd_HHmmss},{1}", DateTime.Now, System.Diagnostics.Process.GetCurrentProcess().Id));
                 Directory.CreateDirectory(LogFileDir);
                 _logger = new MarkdownLogger(new FileInfo(Path.Combine(LogFileDir, "Info.md")), new FileInfo(Path.Combine(LogFileDir, "Error.md")), "\n");
             }
@@ -56,7 +56,7 @@ namespace Blackboard.HttpService
                     {
                         var dirInfo = new DirectoryInfo(dirPath);
                         DateTime logTime;
-                        if (DateTime.TryParseExact(dirInfo.Name.Split(',')[0], "yyyyMMdd_hhmmss", System.Globalization.CultureInfo.CurrentCulture, System.Globalization.DateTimeStyles.None, out logTime))
+                        if (DateTime.TryParseExact(dirInfo.Name.Split(',')[0], "yyyyMMdd_HHmmss", System.Globalization.CultureInfo.CurrentCulture, System.Globalization.DateTimeStyles.None, out logTime))
                         {
                             if (currentTime - logTime >= TimeSpan.FromDays(7))
                             {
@@ -71,11 +71,11 @@ namespace Blackboard.HttpService
             });
             StartListener(option.Address);
             _logger.Message($"Listen at {option.Address}", nameof(Main));
-            HandleRequest();
             Application app = new Application()
             {
                 MainWindow = new Window()
             };
+            HandleRequest();
             app.DispatcherUnhandledException += (_, e) =>
             {
                 _logger.Error(e.Exception, null, nameof(Main));
@@ -267,7 +267,7 @@ namespace Blackboard.HttpService
                 {
                     await Application.Current.Dispatcher.InvokeAsync(() =>
                     {
-                        _window.GotoInk();
+                        _window?.GotoInk();
                     }, System.Windows.Threading.DispatcherPriority.Send);
                     response.StatusCode = (int)HttpStatusCode.NoContent;
                     return true;
@@ -276,7 +276,7 @@ namespace Blackboard.HttpService
                 {
                     await Application.Current.Dispatcher.InvokeAsync(() =>
                     {
-                        _window.GotoEraser();
+                        _window?.GotoEraser();
                     }, System.Windows.Threading.DispatcherPriority.Send);
                     response.StatusCode = (int)HttpStatusCode.NoContent;
                     _logger.Message("SwitchMode " + body, nameof(SwitchMode));
@@ -294,7 +294,7 @@ namespace Blackboard.HttpService
         {
             await Application.Current.Dispatcher.InvokeAsync(() =>
             {
-                _window.CleanInk();
+                _window?.CleanInk();
             }, System.Windows.Threading.DispatcherPriority.Send);
             response.StatusCode = (int)HttpStatusCode.NoContent;
             _logger.Message("Clear", nameof(Clear));
@@ -305,7 +305,7 @@ namespace Blackboard.HttpService
         {
             await Application.Current.Dispatcher.InvokeAsync(() =>
             {
-                _window.Undo();
+                _window?.Undo();
             }, System.Windows.Threading.DispatcherPriority.Send);
             response.StatusCode = (int)HttpStatusCode.NoContent;
             _logger.Message("Undo", nameof(Undo));
@@ -316,7 +316,7 @@ namespace Blackboard.HttpService
         {
             await Application.Current.Dispatcher.InvokeAsync(() =>
             {
-                _window.Redo();
+                _window?.Redo();
             }, System.Windows.Threading.DispatcherPriority.Send);
             response.StatusCode = (int)HttpStatusCode.NoContent;
             _logger.Message("Redo", nameof(Redo));
@@ -342,19 +342,24 @@ namespace Blackboard.HttpService
             {
                 String body = await reader.ReadToEndAsync();
                 ConfigJsonObj config = JsonConvert.DeserializeObject<ConfigJsonObj>(body);
+                if (config == null)
+                {
+                    response.StatusCode = (int)HttpStatusCode.BadRequest;
+                    return true;
+                }
                 await Application.Current.Dispatcher.InvokeAsync(() =>
                 {
                     if (config.PenThickness != null)
                     {
-                        _window.SetInkThickness((double)config.PenThickness);
+                        _window?.SetInkThickness((double)config.PenThickness);
                     }
                     if (config.PenColor != null)
                     {
-                        _window.SetInkColor(config.PenColor);
+                        _window?.SetInkColor(config.PenColor);
                     }
                     if (config.Background != null)
                     {
-                        _window.SetBackground(config.Background);
+                        _window?.SetBackground(config.Background);
                     }
                 }, System.Windows.Threading.DispatcherPriority.Send);
                 response.StatusCode = (int)HttpStatusCode.OK;
@@ -377,6 +382,11 @@ namespace Blackboard.HttpService
             {
                 String body = await reader.ReadToEndAsync();
                 ConfigJsonObj config = JsonConvert.DeserializeObject<ConfigJsonObj>(body);
+                if (config == null)
+                {
+                    response.StatusCode = (int)HttpStatusCode.BadRequest;
+                    return true;
+                }
                 if (config.PenThickness != null)
                 {
                     _initConfig.PenThickness = config.PenThickness;
@@ -403,7 +413,7 @@ namespace Blackboard.HttpService
         {
             await Application.Current.Dispatcher.InvokeAsync(() =>
             {
-                _window.ClearSlides();
+                _window?.ClearSlides();
             }, System.Windows.Threading.DispatcherPriority.Send);
             response.StatusCode = (int)HttpStatusCode.NoContent;
             _logger.Message("ClearSlides", nameof(ClearSlides));
@@ -430,7 +440,7 @@ namespace Blackboard.HttpService
                 {
                     await Application.Current.Dispatcher.InvokeAsync(() =>
                     {
-                        _window.GoToSlide((int)pageNum);
+                        _window?.GoToSlide((int)pageNum);
                     }, System.Windows.Threading.DispatcherPriority.Send);
                 }
                 response.StatusCode = (int)HttpStatusCode.NoContent;
@@ -460,7 +470,7 @@ namespace Blackboard.HttpService
                     Directory.CreateDirectory(ImageFolderPath);
                     await Application.Current.Dispatcher.InvokeAsync(() =>
                     {
-                        _window.TakeImage(ImageFolderPath);
+                        _window?.TakeImage(ImageFolderPath);
                     }, System.Windows.Threading.DispatcherPriority.Send);
                     response.StatusCode = (int)HttpStatusCode.NoContent;
                     _logger.Message("TakeImage " + body, nameof(TakeImage));
