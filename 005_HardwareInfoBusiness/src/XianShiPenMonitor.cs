@@ -187,6 +187,7 @@ namespace HardwareInfo.Business
                 if (multiMarkResponse)
                 {
                     Log.Info("本地多页批注正确处理了该请求");
+                    manualResetEvent.Dispose();
                     return true;
                 }
                 Log.Info("本地多页批注不处理该请求");
@@ -198,8 +199,6 @@ namespace HardwareInfo.Business
                 SingleInstanceApp.OtherInstanceStartedUp -= OnSingleInstanceAppOnOtherInstanceStartedUp;
                 Log.Error("超时，不反应了");
             }
-            // On the success path this returns before Dispose, so the event is only disposed on
-            // decline or timeout.
             manualResetEvent.Dispose();
             return multiMarkResponse;
         }
@@ -241,6 +240,7 @@ namespace HardwareInfo.Business
                 if (singleMarkResponse)
                 {
                     Log.Info("冻屏批注正确处理了该请求");
+                    manualResetEvent.Dispose();
                     return true;
                 }
                 Log.Info("冻屏批注不处理该请求");
@@ -295,6 +295,7 @@ namespace HardwareInfo.Business
                 if (screenMirrorResponse)
                 {
                     Log.Info("传屏批注正确处理了该请求");
+                    manualResetEvent.Dispose();
                     return true;
                 }
                 Log.Info("传屏批注不处理该请求");
