@@ -52,6 +52,8 @@ namespace SOLLEVO.InfoCollection.Analysis
             // HORZSIZE is in millimetres, so dividing by 10 gives centimetres.
             var width = GetDeviceCaps(desktopDc, HorzSizeIndex) / 10.0;
             var height = GetDeviceCaps(desktopDc, VertSizeIndex) / 10.0;
+            g1.ReleaseHdc(desktopDc);
+            g1.Dispose();
             // The diagonal in cm is divided by 2.54 and cut to whole inches: 344 and 194 mm give
             // about 39.5 cm, which is 15inch.
             return ((int)(Math.Sqrt((width * width) + (height * height)) / 2.54)) + "inch"; // 获取屏幕尺寸信息
@@ -116,9 +118,10 @@ namespace SOLLEVO.InfoCollection.Analysis
 
         internal static string GetCpuInfo()
         {
-            var searcher = new ManagementObjectSearcher("root\\CIMV2", "SELECT * FROM Win32_Processor");
+            using var searcher = new ManagementObjectSearcher("root\\CIMV2", "SELECT * FROM Win32_Processor");
+            using var results = searcher.Get();
 
-            foreach (var queryObj in searcher.Get())
+            foreach (var queryObj in results)
             {
                 try
                 {
@@ -138,9 +141,10 @@ namespace SOLLEVO.InfoCollection.Analysis
 
         internal static string GetGraphicsCardInfo()
         {
-            var searcher = new ManagementObjectSearcher("root\\CIMV2", "SELECT * FROM Win32_DisplayConfiguration");
+            using var searcher = new ManagementObjectSearcher("root\\CIMV2", "SELECT * FROM Win32_DisplayConfiguration");
+            using var results = searcher.Get();
 
-            foreach (var queryObj in searcher.Get())
+            foreach (var queryObj in results)
             {
                 try
                 {

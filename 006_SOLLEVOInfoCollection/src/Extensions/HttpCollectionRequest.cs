@@ -43,8 +43,19 @@ namespace SOLLEVO.InfoCollection.Extensions
                 Console.Write("连接服务器失败!");
                 return string.Empty;
             }
-            requestStream.Write(requestBytes, 0, requestBytes.Length);
-            requestStream.Close();
+            try
+            {
+                requestStream.Write(requestBytes, 0, requestBytes.Length);
+            }
+            catch (Exception)
+            {
+                Console.Write("连接服务器失败!");
+                return string.Empty;
+            }
+            finally
+            {
+                requestStream.Close();
+            }
 
             try
             {
