@@ -45,8 +45,8 @@ public class GameTests : BunitContext
         pad.FindAll(".color")[2].Click();
         pad.Find(".overlay").MouseMove(new MouseEventArgs { OffsetX = 15, OffsetY = 5 });
         Assert.DoesNotContain("background-color: red", pad.Find(".canvas").InnerHtml);
-        pad.Find(".canvas").MouseDown();
-        pad.Find(".overlay").MouseMove(new MouseEventArgs { OffsetX = 15, OffsetY = 5 });
+        pad.Find(".canvas").MouseDown(new MouseEventArgs { Buttons = 1 });
+        pad.Find(".overlay").MouseMove(new MouseEventArgs { OffsetX = 15, OffsetY = 5, Buttons = 1 });
         pad.Find(".canvas").MouseUp();
         pad.Find(".overlay").MouseMove(new MouseEventArgs { OffsetX = 25, OffsetY = 5 });
         Assert.Equal(new[] { "left: 10px; top: 0px;" }, pad.FindAll(".drawCell").Where(c => c.GetAttribute("style").Contains("red")).Select(c => c.GetAttribute("style")[..21]));

@@ -78,8 +78,9 @@ namespace DesktopMode.Components.Apps
 
             builder.OpenElement(32, "div");
             builder.AddAttribute(33, "class", "canvas");
-            // Mouse down and mouse up both call Toggle, so drawing is on while the button is held;
-            // a release outside the canvas is not seen and leaves the state flipped.
+            // Mouse down and mouse up both call Toggle, which takes the button's state from the
+            // event, so drawing is on while the button is held; a release outside the canvas is
+            // caught by the next move, which reports the button up.
             builder.AddAttribute(34, "onmousedown", EventCallback.Factory.Create<MouseEventArgs>(this, drawManager.Toggle));
             builder.AddAttribute(35, "onmouseup", EventCallback.Factory.Create<MouseEventArgs>(this, drawManager.Toggle));
             builder.AddAttribute(36, "style", drawManager.Canvas.Css());

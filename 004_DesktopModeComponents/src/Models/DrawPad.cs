@@ -60,12 +60,15 @@ namespace DesktopMode.Models.DrawPad
 
         public void SetCanvas() => Canvas = new DrawCanvas(Width, Height, Resolution);
 
-        public void Toggle() => _painting = !_painting;
+        /// <summary>Mouse down and mouse up report whether the primary button is held.</summary>
+        public void Toggle(MouseEventArgs e) => _painting = (e.Buttons & 1) != 0;
 
         public void NewBrush(string color, int size) => (_brushColor, _brushSize) = (color, Math.Max(1, size));
 
         public void MousePos(MouseEventArgs e)
         {
+            // A move with the button up means it was released outside the canvas.
+            if ((e.Buttons & 1) == 0) _painting = false;
             if (!_painting) return;
             for (var dy = 0; dy < _brushSize; dy++)
                 for (var dx = 0; dx < _brushSize; dx++)
