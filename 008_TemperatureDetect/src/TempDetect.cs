@@ -1,5 +1,6 @@
 using OpenHardwareMonitor.Hardware;
 using System.Collections.Generic;
+using System.Linq;
 using System.Timers;
 
 namespace TemperatureDetect
@@ -68,21 +69,13 @@ namespace TemperatureDetect
 				}
 				else if (hardware.HardwareType == HardwareType.Mainboard)
 				{
-					foreach (var sensor in hardware.Sensors)
+					// Board sensors usually sit on sub-hardware (the Super I/O chip), which is
+					// updated and scanned as well.
+					foreach (IHardware subHardware in hardware.SubHardware) subHardware.Update();
+					foreach (var sensor in hardware.Sensors.Concat(hardware.SubHardware.SelectMany(s => s.Sensors)))
 					{
 						if (sensor.SensorType != SensorType.Temperature) continue;
 						cpuDict["PC_BOARDTEMP"] = $"{sensor.Value} ℃";
-					}
-					// Board sensors usually sit on sub-hardware (the Super I/O chip), which is
-					// updated and scanned as well.
-					foreach (IHardware subHardware in hardware.SubHardware)
-					{
-						subHardware.Update();
-						foreach (var sensor in subHardware.Sensors)
-						{
-							if (sensor.SensorType != SensorType.Temperature) continue;
-							cpuDict["PC_BOARDTEMP"] = $"{sensor.Value} ℃";
-						}
 					}
 				}
 			}

@@ -2,7 +2,8 @@
 // only the members that TemperatureDetect uses and reads the Linux kernel's hwmon tree: each chip
 // folder is one hardware (coretemp and k10temp are the CPU, amdgpu an ATI GPU, nouveau an NVIDIA
 // GPU, any other chip a Super I/O chip, sub-hardware of the one mainboard), each tempN_input a
-// temperature sensor in °C, named by its tempN_label. The tree's root is the HWMON_ROOT environment variable, /sys/class/hwmon when unset.
+// temperature sensor in °C, named by its tempN_label. The tree's root is the HWMON_ROOT environment
+// variable, /sys/class/hwmon when unset.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
